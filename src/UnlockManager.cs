@@ -81,11 +81,9 @@ public class UnlockManager
 	public void ResetMapLevel()
 	{
 		PlayerPrefs.SetInt("UnlockMapLevel", 1);
-		// The old currentLv is written before it is reset to 1, so the stored "CurrentLv" keeps
-		// its previous value until SaveCurrentlv is called.
+		currentLv = 1;
 		PlayerPrefs.SetInt("CurrentLv", currentLv);
 		PlayerPrefs.Save();
-		currentLv = 1;
 	}
 
 

@@ -1,0 +1,4 @@
+public class IapPopUp : BasePopUp
+{
+    public enum IapShopType { Full_Decora, Full_Level }
+}
