@@ -150,7 +150,7 @@ public static class PlayScene
         {
             for (int c = 0; c < 5; c++)
             {
-                s.Append((At(c, r) ? At(c, r).num.text : ".").PadLeft(6));
+                s.Append((At(c, r)?.num.text ?? ".").PadLeft(6));
             }
             s.AppendLine();
         }
