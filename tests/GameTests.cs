@@ -9,7 +9,7 @@ public class GameTests
     public GameTests()
     {
         PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("BEST_SCORE", 50);
+        PlayerPrefs.SetInt("BEST_SCORE", 5);
         PlayScene.Build();
     }
 
@@ -52,7 +52,7 @@ public class GameTests
     {
         Assert.All(Board(), t => Assert.Contains(t, new[] { "2", "4", "8" }));
         Assert.Equal("0", PlayScene.grid.curScoreText.text);
-        Assert.Equal("50", PlayScene.grid.bestScoreText.text);
+        Assert.Equal("5", PlayScene.grid.bestScoreText.text);
     }
 
     [Fact]
@@ -60,14 +60,14 @@ public class GameTests
     {
         for (int c = 0; c < 3; c++)
         {
-            Set(c, 0, 5);
+            Set(c, 0, 2);
         }
         Cell above = PlayScene.At(0, 1), last = PlayScene.At(2, 0);
         Assert.True(PlayScene.Command("0,0 1,0 2,0"));
         Assert.Equal(last, PlayScene.At(2, 0));
-        Assert.Equal("64", last.num.text);
-        Assert.Equal("64", PlayScene.grid.curScoreText.text);
-        Assert.Equal(64, PlayerPrefs.GetInt("BEST_SCORE"));
+        Assert.Equal("8", last.num.text);
+        Assert.Equal("8", PlayScene.grid.curScoreText.text);
+        Assert.Equal(8, PlayerPrefs.GetInt("BEST_SCORE"));
         Assert.Equal(0, above.row);
         Assert.Equal(0, above.transform.localPosition.y);
         Assert.All(Board(), Assert.NotNull);
