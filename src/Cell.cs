@@ -13,6 +13,7 @@ public class Cell : MonoBehaviour {
     public int row;
     private Cell m_linkCell;       
     public int power = 1;
+    Vector3 numScale;
 
     public int numValue { get { return valueNum; } set { valueNum = value; } }
     public Cell linkCell { get { return m_linkCell; } set { m_linkCell = value; } }
@@ -22,6 +23,7 @@ public class Cell : MonoBehaviour {
     /// </summary>
     void Awake()
     {
+        numScale = num.transform.localScale;
         int r = Random.Range(0,4);
         if (r==3)
         {
@@ -65,6 +67,10 @@ public class Cell : MonoBehaviour {
         else if (valueNum >= 1000)
         {
             num.transform.localScale = new Vector3(0.045f, 0.045f);
+        }
+        else
+        {
+            num.transform.localScale = numScale;
         }
         line.color = colors[colorInt];
     }

@@ -19,6 +19,8 @@ public class GridManager : MonoBehaviour
     /// </summary>
     Cell[,] gridCells;
     bool ishold;
+    // Set while a merge plays; presses and releases are ignored until the new tiles drop.
+    bool ismerging;
     GameObject pointer;
     GameObject selected;
     List<Cell> linkList;
@@ -83,7 +85,7 @@ public class GridManager : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            if (InputUtil.CheckMouseOnUI())
+            if (InputUtil.CheckMouseOnUI() || ismerging)
             {
                 return;
             }
@@ -134,7 +136,7 @@ public class GridManager : MonoBehaviour
             }
 
         }
-        else if (Input.GetMouseButtonUp(0) && ishold)
+        else if (Input.GetMouseButtonUp(0) && ishold && !ismerging)
         {
             pointer = null;
             selected = null;
@@ -204,6 +206,7 @@ public class GridManager : MonoBehaviour
             c.CancelLinkCell();
         }
         last.CancelLinkCell();
+        ismerging = true;
         Sequence s = DOTween.Sequence();
         s.AppendInterval(0.2f);
         // Runs after the 0.2 s slide so the merged tiles are destroyed first; linkList.Count must
@@ -228,6 +231,7 @@ public class GridManager : MonoBehaviour
             // Input stays blocked until drops have started, keeping a new drag from using a
             // half-updated grid.
             ishold = false;
+            ismerging = false;
         });
         s.AppendInterval(0.5f);
         // Game-over check waits for the drop animations; CheckIsGameOver assumes every slot is

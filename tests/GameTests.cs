@@ -63,7 +63,9 @@ public class GameTests
             Set(c, 0, 2);
         }
         Cell above = PlayScene.At(0, 1), last = PlayScene.At(2, 0);
-        Assert.True(PlayScene.Command("0,0 1,0 2,0"));
+        Assert.True(PlayScene.Drag("0,0 1,0 2,0"));
+        // A tap during the merge animation neither joins the chain nor merges it again.
+        Assert.True(PlayScene.Command("4,0"));
         Assert.Equal(last, PlayScene.At(2, 0));
         Assert.Equal("8", last.num.text);
         Assert.Equal("8", PlayScene.grid.curScoreText.text);
